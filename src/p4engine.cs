@@ -80,7 +80,7 @@ namespace Pentium4emulator
             return registers[r];
         }
 
-        private void resetflags()
+        internal void resetflags()
         {
             flag[flags.auxiliarycarry] = false;
             flag[flags.carry] = false;
@@ -183,12 +183,12 @@ namespace Pentium4emulator
                     tmp = tmp << getValueFrom(op1);
                     saveValueTo(op2, tmp);
                     break;
-                case "shrl":
+                case "sarl":
                     tmp = getValueFrom(op2);
                     tmp = tmp >> getValueFrom(op1);
                     saveValueTo(op2, tmp);
                     break;
-                case "sarl":
+                case "shrl":
                     if (getValueFrom(op1) == 0)
                         break;
                     tmp = getValueFrom(op2);
@@ -389,6 +389,40 @@ namespace Pentium4emulator
             parent.requestPrint(writeout);
 
 
+        }
+
+        private void handle_scanf()
+        {
+            //scanf follows the same convention: SCANF(charpointer, adress)
+            //each %d reads the next number of the input into the adress pushed for it
+            string format = parent.mr.getStringValue(parent.mr.getIntValue(registers[regtype.esp]));
+            bool precededbypercent = false;
+            int add = 4;
+            string numberstring;
+            for (int i = 0; i < format.Length; i++)
+            {
+                if (precededbypercent)
+                {
+                    switch (format[i])
+                    {
+                        case 'd':
+                            numberstring = parent.requestInput();
+                            if (numberstring == null)
+                                return;//the input holds no more numbers
+                            parent.mr.saveValue(parent.mr.getIntValue(registers[regtype.esp] + add), getGoodInt(numberstring));
+                            add += 4;
+                            break;
+                        case '%':
+                            break;
+                        default: throw new Exception("17, %" + format[i]);
+                    }
+
+                    precededbypercent = false;
+                }
+                else
+                    if (format[i] == '%')
+                        precededbypercent = true;
+            }
         }
 
         private int getPointerTo(Operand op1)

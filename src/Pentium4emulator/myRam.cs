@@ -113,6 +113,8 @@ namespace Pentium4emulator
         internal void Clear()
         {
             vat.Clear();
+            iLength = 0;
+            szLength = 0;
         }
     }
 }
