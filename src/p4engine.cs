@@ -132,46 +132,62 @@ namespace Pentium4emulator
                     tmp = getValueFrom(op1);
                     tmp = tmp + getValueFrom(op2);
                     saveValueTo(op2, tmp);
+                    flag[flags.zero] = tmp == 0;
                     break;
                 case "subl":
                     tmp = getValueFrom(op2);
                     tmp = tmp - getValueFrom(op1);
                     saveValueTo(op2, tmp);
+                    flag[flags.zero] = tmp == 0;
                     break;
                 case "imul":
                     tmp = getValueFrom(op1);
-                    tmp = tmp * getReg(regtype.eax);
-                    setReg(regtype.eax, tmp);
+                    if (op2.AddressingMode == addressingMode.nullOperand)
+                    {
+                        tmp = tmp * getReg(regtype.eax);
+                        setReg(regtype.eax, tmp);
+                    }
+                    else
+                    {
+                        tmp = tmp * getValueFrom(op2);
+                        saveValueTo(op2, tmp);
+                    }
                     break;
                 case "andl":
                     tmp = getValueFrom(op1);
                     tmp = tmp & getValueFrom(op2);
                     saveValueTo(op2, tmp);
+                    flag[flags.zero] = tmp == 0;
                     break;
                 case "orl":
                     tmp = getValueFrom(op1);
                     tmp = tmp | getValueFrom(op2);
                     saveValueTo(op2, tmp);
+                    flag[flags.zero] = tmp == 0;
                     break;
                 case "xorl":
                     tmp = getValueFrom(op1);
                     tmp = tmp ^ getValueFrom(op2);
                     saveValueTo(op2, tmp);
+                    flag[flags.zero] = tmp == 0;
                     break;
                 case "negl":
                     tmp = getValueFrom(op1);
                     tmp = -tmp;
                     saveValueTo(op1, tmp);
+                    flag[flags.zero] = tmp == 0;
                     break;
                 case "incl":
                     tmp = getValueFrom(op1);
                     tmp++;
                     saveValueTo(op1, tmp);
+                    flag[flags.zero] = tmp == 0;
                     break;
                 case "decl":
                     tmp = getValueFrom(op1);
                     tmp--;
                     saveValueTo(op1, tmp);
+                    flag[flags.zero] = tmp == 0;
                     break;
                 case "shll":
                     tmp = getValueFrom(op2);

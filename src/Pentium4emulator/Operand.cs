@@ -11,7 +11,7 @@ namespace Pentium4emulator
         private static Regex regoffsetBase = new Regex(@"^-?[0-9]+\s*\(\s*\%[a-z]+\s*\)");
         private static Regex regbaseOffset = new Regex(@"^\(\s*\%[a-z]+\s*,\s*\%[a-z]+\s*\)");
         private static Regex regbaseOffsetScaling = new Regex(@"^\(\s*\%[a-z]+\s*,\s*\%[a-z]+\s*\,\s*[0-9]+\s*\)");
-        private static Regex regoffsetBaseOffsetScaling = new Regex(@"^[0-9]+\s*\(\s*\%[a-z]+\s*,\s*\%[a-z]+\s*\,\s*[0-9]+\s*\)");
+        private static Regex regoffsetBaseOffsetScaling = new Regex(@"^-?[0-9]+\s*\(\s*\%[a-z]+\s*,\s*\%[a-z]+\s*\,\s*[0-9]+\s*\)");
         private static Regex regnamedVariable = new Regex(@"^[A-Za-z_]+[A-Za-z_0-9]*");
         private addressingMode _mode;
         private const string kszImmediateValue = @"^\$-?(0x)?[0-9]+";
@@ -20,7 +20,7 @@ namespace Pentium4emulator
         private const string kszoffsetBase = @"^-?[0-9]+\s*\(\s*\%[a-z]+\s*\)";
         private const string kszbaseOffset = @"^\(\s*\%[a-z]+\s*,\s*\%[a-z]+\s*\)";
         private const string kszbaseOffsetScaling = @"^\(\s*\%[a-z]+\s*,\s*\%[a-z]+\s*\,\s*[0-9]+\s*\)";
-        private const string kszoffsetBaseOffsetScaling = @"^[0-9]+\s*\(\s*\%[a-z]+\s*,\s*\%[a-z]+\s*\,\s*[0-9]+\s*\)";
+        private const string kszoffsetBaseOffsetScaling = @"^-?[0-9]+\s*\(\s*\%[a-z]+\s*,\s*\%[a-z]+\s*\,\s*[0-9]+\s*\)";
         private const string ksznamedVariable = @"^[A-Za-z_]+[A-Za-z_0-9]*";
         public p4engine.regtype FirstRegister, SecondRegister;
         public int Immediate, Displacement;

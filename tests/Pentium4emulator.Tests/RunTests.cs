@@ -29,11 +29,16 @@ _main:
     leal buf, %edi
     movl $0x10, 4(%edi)
     movl 4(%edi), %edx
-    movl buf, %ecx");
+    movl buf, %ecx
+    movl $3, %esi
+    imul %esi, %edx
+    movl %edx, -4(%ebx,%esi,4)
+    movl c, %esi");
             assertNoErrors();
             Assert.Equal(140, reg("eax"));
             Assert.Equal(140, reg("ecx"));
-            Assert.Equal(16, reg("edx"));
+            Assert.Equal(48, reg("edx"));
+            Assert.Equal(48, reg("esi"));
         }
 
         [Fact]
@@ -49,6 +54,23 @@ loop: addl %ecx, %eax
             assertNoErrors();
             Assert.Equal(55, reg("eax"));
             Assert.Equal(11, reg("ecx"));
+        }
+
+        [Fact]
+        public void arithmeticSetsTheZeroFlag()
+        {
+            run(@"movl $1, %ecx
+    decl %ecx
+    jz zero
+    movl $1, %eax
+zero: cmpl $0, %ecx
+    subl $2, %ecx
+    jz end
+    movl $1, %ebx
+end:");
+            assertNoErrors();
+            Assert.Equal(0, reg("eax"));
+            Assert.Equal(1, reg("ebx"));
         }
 
         [Fact]
