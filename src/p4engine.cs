@@ -401,8 +401,7 @@ namespace Pentium4emulator
                     }
 
             }
-            string writeout = sb.ToString();
-            parent.requestPrint(writeout);
+            parent.requestPrint(sb.ToString());
 
 
         }

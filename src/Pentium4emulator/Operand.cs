@@ -80,8 +80,7 @@ namespace Pentium4emulator
             else if (regoffsetBase.IsMatch(s))
             {
                 this.AddressingMode = addressingMode.offsetBase;
-                string stemp = s.Substring(0, s.IndexOf('(')).Trim();
-                Immediate = int.Parse(stemp);
+                Immediate = int.Parse(s.Substring(0, s.IndexOf('(')).Trim());
                 s = s.Substring(s.IndexOf('(') + 1);
                 s = s.Substring(0, s.Length - 1).Trim();
                 FirstRegister = getRegisterFromString(s.Substring(1));
@@ -115,8 +114,7 @@ namespace Pentium4emulator
             else if (regoffsetBaseOffsetScaling.IsMatch(s))
             {
                 this.AddressingMode = addressingMode.offsetBaseOffsetScaling;
-                string stemp = s.Substring(0, s.IndexOf('(')).Trim();
-                Displacement = int.Parse(stemp);
+                Displacement = int.Parse(s.Substring(0, s.IndexOf('(')).Trim());
                 s = s.Substring(s.IndexOf('('));
                 s = s.Substring(1, s.Length - 2).Trim();
                 string[] sb = s.Split(',');
