@@ -92,9 +92,9 @@ namespace Pentium4emulator
             {
                 this.AddressingMode = addressingMode.baseOffset;
                 s = s.Substring(1, s.Length - 2).Trim();
-                string[] sb = s.Split(',');
-                FirstRegister = getRegisterFromString(sb[0].Trim().Substring(1));
-                SecondRegister = getRegisterFromString(sb[1].Trim().Substring(1));
+                string[] parts = s.Split(',');
+                FirstRegister = getRegisterFromString(parts[0].Trim().Substring(1));
+                SecondRegister = getRegisterFromString(parts[1].Trim().Substring(1));
                 return;
             }
             #endregion
@@ -103,10 +103,10 @@ namespace Pentium4emulator
             {
                 this.AddressingMode = addressingMode.baseOffsetScaling;
                 s = s.Substring(1, s.Length - 2).Trim();
-                string[] sb = s.Split(',');
-                FirstRegister = getRegisterFromString(sb[0].Trim().Substring(1));
-                SecondRegister = getRegisterFromString(sb[1].Trim().Substring(1));
-                Immediate = int.Parse(sb[2].Trim());
+                string[] parts = s.Split(',');
+                FirstRegister = getRegisterFromString(parts[0].Trim().Substring(1));
+                SecondRegister = getRegisterFromString(parts[1].Trim().Substring(1));
+                Immediate = int.Parse(parts[2].Trim());
                 return;
             }
             #endregion
@@ -117,10 +117,10 @@ namespace Pentium4emulator
                 Displacement = int.Parse(s.Substring(0, s.IndexOf('(')).Trim());
                 s = s.Substring(s.IndexOf('('));
                 s = s.Substring(1, s.Length - 2).Trim();
-                string[] sb = s.Split(',');
-                FirstRegister = getRegisterFromString(sb[0].Trim().Substring(1));
-                SecondRegister = getRegisterFromString(sb[1].Trim().Substring(1));
-                Immediate = int.Parse(sb[2].Trim());
+                string[] parts = s.Split(',');
+                FirstRegister = getRegisterFromString(parts[0].Trim().Substring(1));
+                SecondRegister = getRegisterFromString(parts[1].Trim().Substring(1));
+                Immediate = int.Parse(parts[2].Trim());
                 return;
             }
             #endregion
